@@ -44,7 +44,7 @@ public class GRIObstacle : MonoBehaviour
 				}
 			}
 		}
-		else if(GRIStarter.GetMode() == GRIStarter.Mode.Card)
+		else if(GRIStarter.GetMode() == GRIStarter.Mode.Menu)
 		{
 			itsObstacleList.Remove(this);
 			Destroy(gameObject);

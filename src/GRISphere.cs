@@ -223,7 +223,11 @@ public class GRISphere : KGFObject
                                         0.0f);
 
         // Input is read first so this frame's state, not last frame's, picks the targets below.
-        ReactToTouch();
+        // Touches when there are any, else the keyboard.
+        if (Input.touchCount > 0)
+            ReactToTouch();
+        else
+            ReactToKeyBoard();
 
         // save screenshot to the data folder
         if (Input.GetKeyDown(KeyCode.Space))
