@@ -224,10 +224,15 @@ public class GameScene
 		return aTapped;
 	}
 
-	/// <summary>Each frame, touches what the visible hint asks, as a player reading it would.</summary>
+	/// <summary>Touches what the visible hint asks, as a player reading it would.</summary>
+	public void TouchHint()
+	{
+		Input.touches = (VisibleHint() == null ? new string[0] : itsTouchesForState[VisibleHint().Value]).Select(aQuadrant => itsTouchPoints[aQuadrant]).ToList();
+	}
+
 	public void Follow(float theSeconds)
 	{
-		Run(theSeconds, () => Input.touches = (VisibleHint() == null ? new string[0] : itsTouchesForState[VisibleHint().Value]).Select(aQuadrant => itsTouchPoints[aQuadrant]).ToList());
+		Run(theSeconds, TouchHint);
 		Input.touches.Clear();
 	}
 
