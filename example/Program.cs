@@ -4,6 +4,9 @@ using System.Linq;
 using UnityEngine;
 
 GameScene aScene = new GameScene(args.Length > 0 ? args[0] : "data");
+// the launch: the first half second, in which the menu's buttons come in and can be tapped
+aScene.Run(0.5f);
+Console.WriteLine(aScene.Status());
 Console.WriteLine("commands: wait S | touch lt rt lb rb pause... S | key q w a s space... S | click Play|Tutorial|Music|SFX|LeaderBoards|Share|Rate|More | follow S | status");
 string aLine;
 while ((aLine = Console.ReadLine()) != null)

@@ -12,7 +12,7 @@ namespace UnityEngine
 		public string itsClassName;
 		public List<string> itsCalls = new List<string>();
 
-		public AndroidJavaObject(string theClassName, params object[] theArgs)
+		public AndroidJavaObject(string theClassName)
 		{
 			itsClassName = theClassName;
 		}

@@ -5,7 +5,6 @@ using UnityEngine;
 
 public class dfMouseEventArgs
 {
-	public dfControl Source;
 }
 
 public class dfControl : MonoBehaviour
@@ -44,7 +43,7 @@ public class dfControl : MonoBehaviour
 		if (!IsVisible)
 			return false;
 		if (MouseUp != null)
-			MouseUp(this, new dfMouseEventArgs { Source = this });
+			MouseUp(this, new dfMouseEventArgs());
 		return true;
 	}
 }

@@ -115,6 +115,7 @@ public class PlayTests
 
 		aScene.Touch(1, "pause");
 		AssertNear(0, 0, aScene.itsSphere.transform.localPosition);
+		Assert.NotEqual(aRoot, aScene.itsSphere.itsSphereRoot.position);
 		Assert.False(aScene.itsSoundManager.IsPlaying("electric"));
 		Assert.DoesNotContain("bleep3", aScene.Output());
 	}
