@@ -145,6 +145,7 @@ public class GRIStarter : KGFObject {
 			aSoundManager.Stop("backgroundgame");
 			aSoundManager.PlayMusic("backgroundmenu");
 			aGRIStarter.MusicRestoreFromPlayerPrefs();
+			aGRIStarter.SFXRestoreFromPlayerPrefs();
 			
 			// Counts every return to the menu. At itsNumberOfDeathsToShowAd (5) it requests an
 			// interstitial, and OnInterstisialLoaded displays it as soon as it arrives.

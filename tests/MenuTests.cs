@@ -33,6 +33,8 @@ public class MenuTests
 		Assert.Equal("icon_sfx", aRestarted.itsMenu.itsButtonSFXToggle.SpriteName);
 		Assert.Equal(0, aRestarted.itsSoundManager.GetVolume(KGFSoundManager.KGFAudioType.Music));
 		Assert.Equal(0, PlayerPrefs.GetInt("SFX"));
+		Assert.Equal(0, aRestarted.itsSoundManager.GetVolume(KGFSoundManager.KGFAudioType.SFX));
+		Assert.Equal(0, aRestarted.its3DSound.volume);
 	}
 
 	[Fact]
