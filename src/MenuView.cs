@@ -243,16 +243,21 @@ public class MenuView : MonoBehaviour {
 		
 		// Builds an Android ACTION_SEND text intent holding the store link, with the best score in
 		// the subject line, and starts it from Unity's current activity. This path needs the
-		// Android player.
-		AndroidJavaClass intentClass = new AndroidJavaClass ("android.content.Intent");
-	    AndroidJavaObject intentObject = new AndroidJavaObject ("android.content.Intent");
-	    intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
-	    intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "https://play.google.com/store/apps/details?id=com.example.game");
-		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "QUADCORE Score:" + aBestScore);
-	    intentObject.Call<AndroidJavaObject>("setType", "text/plain");
-	    AndroidJavaClass unity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-	    AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
-	    currentActivity.Call ("startActivity", intentObject);
+		// Android player. The bridge objects and the intent references that the calls return are
+		// disposed, so that each tap releases its native references.
+		using (AndroidJavaClass intentClass = new AndroidJavaClass ("android.content.Intent"))
+		using (AndroidJavaObject intentObject = new AndroidJavaObject ("android.content.Intent"))
+		{
+			intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND")).Dispose();
+			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "https://play.google.com/store/apps/details?id=com.example.game").Dispose();
+			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "QUADCORE Score:" + aBestScore).Dispose();
+			intentObject.Call<AndroidJavaObject>("setType", "text/plain").Dispose();
+			using (AndroidJavaClass unity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity"))
+			{
+				currentActivity.Call ("startActivity", intentObject);
+			}
+		}
 	}
 
 	void HandleButtonRateMouseUp (dfControl control, dfMouseEventArgs mouseEvent)

@@ -1,13 +1,15 @@
 // Stand-in for the engine's Android bridge (AndroidJavaClass, AndroidJavaObject), plain: the Intent
 // constants that the code reads; calls on an object are recorded, and the current activity's
-// startActivity prints the intent's recorded calls (action, extras, type).
+// startActivity prints the intent's recorded calls (action, extras, type). An object-returning call
+// hands back a new reference to the same object, as the Intent's builder methods return the intent;
+// Dispose has no native reference to release here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		public string itsClassName;
 		public List<string> itsCalls = new List<string>();
@@ -20,7 +22,7 @@ namespace UnityEngine
 		public T Call<T>(string theMethod, params object[] theArgs)
 		{
 			Call(theMethod, theArgs);
-			return default(T);
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(itsClassName) { itsCalls = itsCalls } : default(T);
 		}
 
 		public void Call(string theMethod, params object[] theArgs)
@@ -28,6 +30,10 @@ namespace UnityEngine
 			itsCalls.Add(theMethod + "(" + string.Join(", ", theArgs.Select(anArg => anArg is AndroidJavaObject anObject ? anObject.itsClassName : anArg)) + ")");
 			if (theMethod == "startActivity")
 				Console.WriteLine("android: startActivity " + string.Join(" ", ((AndroidJavaObject)theArgs[0]).itsCalls));
+		}
+
+		public void Dispose()
+		{
 		}
 	}
 
