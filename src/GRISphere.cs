@@ -78,7 +78,7 @@ public class GRISphere : KGFObject
     public float itsRotationTime = 1.0f;
 
     private bool itsExploding;
-    private bool itsExploding2;
+    private bool itsExplosionRunning;
 
     public AudioSource itsScrapeSound;
     private bool itsAccelerating;
@@ -243,7 +243,7 @@ public class GRISphere : KGFObject
         float aPartDistance = itsDistanceOpened / Mathf.Sqrt(2.0f);
 
         // While the explosion runs, the sphere stays closed whatever the touches are.
-        if (itsExploding2)
+        if (itsExplosionRunning)
         {
             itsState = eState.eClosed;
         }
@@ -443,7 +443,7 @@ public class GRISphere : KGFObject
                 itsLightRangeTarget = itsLightRangeExplosion;
             }
 
-            if (itsExploding2)
+            if (itsExplosionRunning)
             {
                 itsColorTargetLeft = itsColorExploding;
                 itsColorTargetRight = itsColorExploding;
@@ -748,7 +748,7 @@ public class GRISphere : KGFObject
 
         // During the explosion, light range eases with a fixed 0.5 instead of itsOpenTime.
         float aOpenTime = 0.5f;
-        if (!itsExploding2)
+        if (!itsExplosionRunning)
         {
             aOpenTime = itsOpenTime;
         }
@@ -848,7 +848,7 @@ public class GRISphere : KGFObject
 
         // The tutorial timing above still runs during an explosion, but the state stays closed and
         // no sounds play.
-        if (itsExploding2)
+        if (itsExplosionRunning)
         {
             itsState = eState.eClosed;
             return;
@@ -917,7 +917,7 @@ public class GRISphere : KGFObject
     public void Accelerate()
     {
         // Ignores repeated calls, and acceleration cannot start during an explosion.
-        if (itsAccelerating || itsExploding2)
+        if (itsAccelerating || itsExplosionRunning)
         {
             return;
         }
@@ -938,7 +938,7 @@ public class GRISphere : KGFObject
 
     public void Explode()
     {
-        if (itsExploding2)
+        if (itsExplosionRunning)
         {
             return;
         }
@@ -949,7 +949,7 @@ public class GRISphere : KGFObject
         itsExplosion.Play();
         ShakeExplosionStart();
         itsExploding = true;
-        itsExploding2 = true;
+        itsExplosionRunning = true;
 
         itsKGFSoundManager.Stop("scrape");
         itsKGFSoundManager.Stop("electric");
@@ -970,7 +970,7 @@ public class GRISphere : KGFObject
     public void StopExplosion()
     {
         itsExploding = false;
-        itsExploding2 = false;
+        itsExplosionRunning = false;
         Show(true);
     }
 
@@ -981,7 +981,7 @@ public class GRISphere : KGFObject
         yield return new WaitForSeconds(1.0f);
         itsExploding = false;
         yield return new WaitForSeconds(0.5f);
-        itsExploding2 = false;
+        itsExplosionRunning = false;
 
         GRIStarter.SetMode(GRIStarter.Mode.Menu);
 
