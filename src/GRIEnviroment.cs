@@ -87,11 +87,11 @@ public class GRIEnviroment : MonoBehaviour
 		int aSpeedupInterval = 11;
 		// Every eleventh part is the speed-up piece: the counter is raised first, so totals 11,
 		// 22, 33 give a remainder of 0.
-		float state = Mathf.Repeat(GRIStarter.GetObstacles(), aSpeedupInterval);
+		float aRemainder = Mathf.Repeat(GRIStarter.GetObstacles(), aSpeedupInterval);
 		int aRandomIndex = Random.Range(0, itsObstacleTemplates.Length);
 
 		GRIObstacle aBlueprint = null;
-		if(state == 0)
+		if(aRemainder == 0)
 		{
 			aBlueprint = itsSpeedupTemplate;
 		}
@@ -101,12 +101,12 @@ public class GRIEnviroment : MonoBehaviour
 		}
 		GRIObstacle aPart = (GRIObstacle)Instantiate(aBlueprint, new Vector3(0, 0, 20), Quaternion.identity);
 		
-		GRIStarter aSelect = KGFAccessor.GetObject<GRIStarter>();
-		aPart.transform.parent = aSelect.transform;
+		GRIStarter aStarter = KGFAccessor.GetObject<GRIStarter>();
+		aPart.transform.parent = aStarter.transform;
 		aPart.SetObstacleList(itsObstacleInstances);
 				
 		// The speed-up keeps its own material, but the colour cycle below still advances for it.
-		if(state != 0)
+		if(aRemainder != 0)
 		{
 			aPart.renderer.material = itsCurrentMaterial;
 		}

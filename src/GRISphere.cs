@@ -233,9 +233,9 @@ public class GRISphere : KGFObject
         if (Input.GetKeyDown(KeyCode.Space))
         {
             itsScreenshotIndex++;
-            string anEncodedFilePath = System.IO.Path.Combine(Application.dataPath, "QuadCore_" + itsScreenshotIndex + ".png");
+            string aFilePath = System.IO.Path.Combine(Application.dataPath, "QuadCore_" + itsScreenshotIndex + ".png");
             // The supersize factor 4 saves the screenshot at four times the screen resolution.
-            Application.CaptureScreenshot(anEncodedFilePath, 4);
+            Application.CaptureScreenshot(aFilePath, 4);
         }
 
         // Splits the open distance into equal x and y parts so a diagonal move has length

@@ -33,7 +33,7 @@ public class GRIUVAnimation : MonoBehaviour
 		}		
 		
 		// x carries the rotation scroll and y the forward scroll.
-		Vector2 hardness = new Vector2(itsTextureOffsetRotate, itsTextureOffset);
-		itsRenderer.material.SetTextureOffset ("_MainTex", hardness);
+		Vector2 anOffset = new Vector2(itsTextureOffsetRotate, itsTextureOffset);
+		itsRenderer.material.SetTextureOffset ("_MainTex", anOffset);
 	}
 }

@@ -222,10 +222,10 @@ public class MenuView : MonoBehaviour {
 
 	void HandleButtonPlayMouseUp (dfControl control, dfMouseEventArgs mouseEvent)
 	{
-		GRITutorial theTutorial = KGFAccessor.GetObject<GRITutorial>();
+		GRITutorial aTutorial = KGFAccessor.GetObject<GRITutorial>();
 		
 		// A tutorial state of 0 sends Play into Training instead of a normal round.
-		if(theTutorial.GetTutorialState() == 0) {
+		if(aTutorial.GetTutorialState() == 0) {
 			GRIStarter.SetMode(GRIStarter.Mode.Training);
 		}else {
 			GRIStarter.SetMode(GRIStarter.Mode.Ingame);
@@ -267,8 +267,8 @@ public class MenuView : MonoBehaviour {
 	
 	void HandleButtonTutorialMouseUp (dfControl control, dfMouseEventArgs mouseEvent)
 	{
-		GRITutorial theTutorial = KGFAccessor.GetObject<GRITutorial>();
-		theTutorial.ResetTutorial();
+		GRITutorial aTutorial = KGFAccessor.GetObject<GRITutorial>();
+		aTutorial.ResetTutorial();
 		
 		GRIStarter.SetMode(GRIStarter.Mode.Training);
 		
