@@ -28,10 +28,8 @@ public class GRIObstacle : MonoBehaviour
 			// Position is a fraction of the path, reaching the end at 1. For example, a speed of
 			// 0.25 takes four seconds.
 			itsCurrentPosition += Time.deltaTime * GRIStarter.GetSpeed();
-			Vector3 nextPos = iTween.PointOnPath(itsPointArray, itsCurrentPosition);  
-			itsTransform.position = nextPos;
+			itsTransform.position = iTween.PointOnPath(itsPointArray, itsCurrentPosition);
 
-			Vector3 anEndPoint = iTween.PointOnPath(itsPointArray, 1);
 			if(itsCurrentPosition >= 1)
 			{
 				// Leaving the shared list lets the environment spawn a replacement.

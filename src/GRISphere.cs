@@ -733,11 +733,8 @@ public class GRISphere : KGFObject
             itsDistancesCurrent[i] = Mathf.Lerp(itsDistancesCurrent[i], itsDistancesTarget[i], Time.deltaTime / itsOpenTime);
         }
 
-        float aPart = itsDistancesCurrent[(int)ePart.eLeftTop];
-        itsPartLeftTop.localPosition = new Vector3(aPart, 0.0f, 0.0f);
-
-        aPart = itsDistancesCurrent[(int)ePart.eRightTop];
-        itsPartRightTop.localPosition = new Vector3(aPart, 0.0f, 0.0f);
+        itsPartLeftTop.localPosition = new Vector3(itsDistancesCurrent[(int)ePart.eLeftTop], 0.0f, 0.0f);
+        itsPartRightTop.localPosition = new Vector3(itsDistancesCurrent[(int)ePart.eRightTop], 0.0f, 0.0f);
 
         itsTransform.localRotation = Quaternion.Lerp(itsTransform.localRotation,
                                                      Quaternion.Euler(itsTargetRotation),

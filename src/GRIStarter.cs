@@ -80,11 +80,6 @@ public class GRIStarter : KGFObject {
 	
 	// Use this for initialization
 	void Start () {
-		float aAspectsize = Screen.width/Screen.height;
-		
-		int itsBaseResolutionHeight = 1024;
-		int itsBaseResolutionWidth = (int)(itsBaseResolutionHeight / aAspectsize);
-		
 		Application.targetFrameRate = 120;
 	}
 	
@@ -150,9 +145,6 @@ public class GRIStarter : KGFObject {
 			// Counts every return to the menu. At itsNumberOfDeathsToShowAd (5) it requests an
 			// interstitial, and OnInterstisialLoaded displays it as soon as it arrives.
 			itsDeaths++;
-			
-			bool aReady = false;
-			aReady = AdMobAndroid.isInterstitalReady();
 			
 			if(itsDeaths >= itsNumberOfDeathsToShowAd) {
 				Debug.LogError("Display");

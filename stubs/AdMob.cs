@@ -20,7 +20,6 @@ public static class AdMobAndroidManager
 public static class AdMobAndroid
 {
 	public static bool itsBannerShown;
-	static bool itsInterstitialReady;
 
 	public static void createBanner(string theUnitId, AdMobAndroidAd theType, AdMobAdPlacement thePlacement)
 	{
@@ -33,21 +32,14 @@ public static class AdMobAndroid
 		Console.WriteLine(theHide ? "ads: banner hidden" : "ads: banner shown");
 	}
 
-	public static bool isInterstitalReady()
-	{
-		return itsInterstitialReady;
-	}
-
 	public static void requestInterstital(string theUnitId)
 	{
 		Console.WriteLine("ads: interstitial requested");
-		itsInterstitialReady = true;
 		AdMobAndroidManager.Received();
 	}
 
 	public static void displayInterstital()
 	{
 		Console.WriteLine("ads: interstitial shown");
-		itsInterstitialReady = false;
 	}
 }
